@@ -58,7 +58,8 @@ public class SceneDirector : MonoBehaviour {
 		if (isInGoal && !m_jinglePlayed) {
 			SetupBalloons ();
 			m_jinglePlayed = true;
-			GameManager.instance.audioPlayer.PlayOneShot (GameManager.instance.welldoneClips [GameManager.instance.currentStage - 1]);
+			// Training (stage 999) has no clip of its own and takes the last one.
+			GameManager.instance.audioPlayer.PlayOneShot (GameManager.instance.welldoneClips [Mathf.Min (GameManager.instance.currentStage, GameManager.instance.welldoneClips.Length) - 1]);
 			gameState = "welldone";
 			if (canCount == 0)
 				rewardStarCount++;

@@ -95,6 +95,7 @@ namespace UnityEngine {
 
 		public static float Abs(float f) { return Math.Abs(f); }
 		public static float Cos(float f) { return (float) Math.Cos(f); }
+		public static int Min(int a, int b) { return Math.Min(a, b); }
 		public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
 
 		// Eases towards target like a critically damped spring over about smoothTime, never overshooting.
