@@ -33,6 +33,14 @@ public static class Host {
 		if (w.Length == 0) {
 			return string.Empty;
 		}
+		try {
+			return Command(w);
+		} catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException || e is InvalidCastException) {
+			return "bad command: " + line + "\n";
+		}
+	}
+
+	static string Command(string[] w) {
 		switch (w[0]) {
 			case "show":
 				return Show();

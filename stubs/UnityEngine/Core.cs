@@ -57,7 +57,6 @@ namespace UnityEngine {
 			Engine.objects.Add(this);
 		}
 
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return m_active; } }
 		public bool activeInHierarchy { get { return m_active && (transform.parent is null || transform.parent.gameObject.activeInHierarchy); } }
 
