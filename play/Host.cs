@@ -118,7 +118,8 @@ public static class Host {
 				sb.Append(" fill=" + Number(image.fillAmount));
 			}
 			SpriteRenderer sprite = go.GetComponent<SpriteRenderer>();
-			if (sprite && sprite.isVisible) {
+			// The camera's point is the world point at the centre of the screen.
+			if (sprite && sprite.isVisible || go.GetComponent<Camera>()) {
 				sb.Append(" @ " + Number(go.transform.position.x) + "," + Number(go.transform.position.y));
 			}
 			sb.Append('\n');
