@@ -50,9 +50,8 @@ namespace UnityEngine {
 		const float k_sleepSpeed = 0.05f;
 
 		internal static void Step(float dt) {
-			List<Collider2D> colliders = Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components)
-				.OfType<Collider2D>().Where(c => c.enabled).ToList();
-			foreach (Rigidbody2D body in Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<Rigidbody2D>().ToList()) {
+			List<Collider2D> colliders = Engine.Active<Collider2D>().Where(c => c.enabled).ToList();
+			foreach (Rigidbody2D body in Engine.Active<Rigidbody2D>()) {
 				Move(body, dt);
 			}
 			HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
@@ -60,7 +59,7 @@ namespace UnityEngine {
 				for (int j = i + 1; j < colliders.Count; j++) {
 					Collider2D a = colliders[i], b = colliders[j];
 					Rigidbody2D ba = a.attachedRigidbody, bb = b.attachedRigidbody;
-					if ((ba == null && bb == null) || ba == bb || !Overlap(a, b)) {
+					if (ba == bb || !Overlap(a, b)) {  // same body, or neither has one
 						continue;
 					}
 					now.Add((a, b));
