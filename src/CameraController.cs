@@ -23,6 +23,7 @@ public class CameraController : MonoBehaviour {
 	Vector3 m_dragCameraDifference;
 
 	bool m_dragCamera;
+	bool m_introClick;
 
 	void Awake() {
 		instance = this;
@@ -42,6 +43,14 @@ public class CameraController : MonoBehaviour {
 
 		introWaiting = true;
 		StartCoroutine(IntroCameraDelay(2f));
+	}
+
+	// A click is down for one rendered frame, which may have no physics step, so it is kept for
+	// the next FixedUpdate.
+	void Update() {
+		if(Input.GetMouseButtonDown(0)) {
+			m_introClick = true;
+		}
 	}
 
 	/// <summary>
@@ -87,7 +96,7 @@ public class CameraController : MonoBehaviour {
 		if(introMove) {
 			// The intro ends when the camera stops moving between steps or on a click; then the
 			// game smoothing takes over and the parallax base is reset to avoid a jump.
-			if(transform.position == m_lastPos || Input.GetMouseButtonDown(0)) {
+			if(transform.position == m_lastPos || m_introClick) {
 				introMove = false;
 				smoothTime.x = gameSmoothTime.x;
 				smoothTime.y = gameSmoothTime.y;
@@ -102,6 +111,7 @@ public class CameraController : MonoBehaviour {
 
 			m_lastPos = transform.position;
 		}
+		m_introClick = false;
 	}
 
 	void ClampCamera() {

@@ -91,9 +91,9 @@ public class CanController : MonoBehaviour {
 		if(dist >= distanceToDestroy) {
 			float zAngle =  Mathf.Abs(transform.rotation.eulerAngles.z);
 
-			// eulerAngles.z runs 0 to 360, so 45 to 330 means tipped; a small tilt either way,
+			// eulerAngles.z runs 0 to 360, so 45 to 315 means tipped; a small tilt either way,
 			// like 350, still counts as standing.
-			if((zAngle >= 45 & zAngle <= 330) || isHitted) {
+			if((zAngle >= 45 & zAngle <= 315) || isHitted) {
 				// scoreAdded makes scoring happen once even though the check runs every still
 				// frame and when the can leaves the screen.
 				if(!scoreAdded) {

@@ -78,8 +78,9 @@ public class GameManager : MonoBehaviour {
 			LoadGame();
 		}
 
-		if(Input.GetKeyDown(KeyCode.D)) {
+		if(Debug.isDebugBuild && Input.GetKeyDown(KeyCode.D)) {
 			DeleteGame();
+			LoadGame();
 		}
 	}
 
@@ -102,7 +103,7 @@ public class GameManager : MonoBehaviour {
 		string fullPath = Application.persistentDataPath + "/LevelData" + fileId + ".dat";
 
 		if(File.Exists(fullPath)) {
-			StreamReader sr = new StreamReader(fullPath);
+			using StreamReader sr = new StreamReader(fullPath);
 			// The version line is read but not checked; the rest is parsed by fixed line order, so
 			// a short or edited file makes ReadLine return null and int.Parse throw.
 			versionData = sr.ReadLine();
@@ -144,7 +145,7 @@ public class GameManager : MonoBehaviour {
 		string fullPath = Application.persistentDataPath + "/PlayerData.dat";
 
 		if(File.Exists(fullPath)) {
-			StreamReader sr = new StreamReader(fullPath);
+			using StreamReader sr = new StreamReader(fullPath);
 			versionData = sr.ReadLine();
 		    coins = int.Parse(sr.ReadLine());
 		    audioEnabled = int.Parse(sr.ReadLine());

@@ -154,10 +154,12 @@ public class TitleManager : MonoBehaviour
                     break;
             }
         }
-        // Pressing D on a keyboard wipes the saved game without asking for confirmation.
-        if (Input.GetKeyDown(KeyCode.D))
+        // D, a development build's key, wipes the saved game and remakes it, as the "JEB" code does.
+        if (Debug.isDebugBuild && Input.GetKeyDown(KeyCode.D))
         {
             GameManager.instance.DeleteGame();
+            GameManager.instance.LoadGame();
+            IAPManager.instance.bankText.text = GameManager.instance.FormatNumber(GameManager.instance.coins, " ");
         }
     }
 
@@ -562,6 +564,7 @@ public class TitleManager : MonoBehaviour
                 sound.PlayOneShot(audioClips[2]);
                 // Reload right after deleting, so the in-memory values match the reset save.
                 GameManager.instance.LoadGame();
+                IAPManager.instance.bankText.text = GameManager.instance.FormatNumber(GameManager.instance.coins, " ");
                 break;
         }
         ClearItems();

@@ -183,9 +183,14 @@ public class TitleTests : GameTest {
 
 	[Fact]
 	public void KeysDeleteSaveLoadAndReload() {
-		string file = Path.Combine(save, "PlayerData.dat");
+		Restart(500, 0, 0);
+		Debug.isDebugBuild = false;
 		Run("key D");
-		Assert.False(File.Exists(file));
+		Assert.Equal("500", PlayerData()[1]);
+		Debug.isDebugBuild = true;
+		Run("key D");
+		Assert.Equal(new[] { "0", "0" }, new[] { PlayerData()[1], Text("Bank Info/Coin Text") });
+		Assert.Equal(0, GameManager.instance.coins);
 		GameManager.instance.coins = 7;
 		Run("key S");
 		Assert.Equal("7", PlayerData()[1]);
