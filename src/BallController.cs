@@ -39,7 +39,7 @@ public class BallController : MonoBehaviour {
 
 		if(isAiming && Input.GetMouseButtonUp(0)) {
 			isAiming = false;
-			m_rigidBody.velocity = (Vector2) ((transform.position - pointer) * shotPower);
+			m_rigidBody.velocity = (transform.position - pointer) * shotPower;
 			HideTrainingInfo();
 		}
 	}

@@ -49,7 +49,7 @@ public class BonusCounter : MonoBehaviour {
 	public void UpdateBonusCounter(int currentFill) {
 		// fillAmount is a ratio of currentFill to m_maxFill; with m_maxFill 10, a fill of 5 shows
 		// half. A zero m_maxFill gives NaN or infinity, not a full meter.
-		bonusImage.fillAmount = (float) currentFill / (float) m_maxFill;
+		bonusImage.fillAmount = (float) currentFill / m_maxFill;
 
 		// A full meter pays m_bonusValue once, then resets both the shared count and the image so
 		// the next fill starts at zero.

@@ -82,7 +82,7 @@ public class CameraController : MonoBehaviour {
 				// The camera is forced back to z -10 so it stays in front of the 2D scene.
 				tempPos.z = -10;
 
-				Camera.main.transform.position = new Vector3(tempPos.x, tempPos.y, tempPos.z);
+				Camera.main.transform.position = tempPos;
 			} else if(!m_dragCamera) {
 				float posX = Mathf.SmoothDamp(transform.position.x, m_targetObject.transform.position.x, ref m_velocity.x, smoothTime.x);
 				float posY = Mathf.SmoothDamp(transform.position.y, m_targetObject.transform.position.y, ref m_velocity.y,smoothTime.y);

@@ -69,7 +69,7 @@ public class CanController : MonoBehaviour {
 			RemoveCan();
 
 			if(scoreAdded) {
-				scoreGameObject.transform.position = Vector3.Slerp(new Vector3(scoreGameObject.transform.position.x, scoreGameObject.transform.position.y, scoreGameObject.transform.position.z), m_destPosition, 0.01f);
+				scoreGameObject.transform.position = Vector3.Slerp(scoreGameObject.transform.position, m_destPosition, 0.01f);
 			}
 		}
 

@@ -31,7 +31,7 @@ public class CoinController : MonoBehaviour {
 		if(m_scoreAdded) {
 			// A factor of 0.01 moves the score 1% of the way each frame, so it drifts up slowly
 			// toward 2 units above the coin.
-			scoreGameObject.transform.position = Vector3.Slerp(new Vector3(scoreGameObject.transform.position.x, scoreGameObject.transform.position.y, scoreGameObject.transform.position.z), m_destPosition, 0.01f);
+			scoreGameObject.transform.position = Vector3.Slerp(scoreGameObject.transform.position, m_destPosition, 0.01f);
 		}
 	}
 

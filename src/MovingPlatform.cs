@@ -17,8 +17,7 @@ public class MovingPlatform : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		m_elapsedTime += Time.deltaTime;
-		float PI = Mathf.PI;
-		float intensity = Mathf.Cos(2f * PI * frequency * m_elapsedTime);
+		float intensity = Mathf.Cos(2f * Mathf.PI * frequency * m_elapsedTime);
 
 		// Eases between A (cos = 1) and B (cos = -1); with frequency 1 it reaches B at 0.5 s and
 		// is back at A at 1 s.

@@ -300,7 +300,7 @@ public class TitleManager : MonoBehaviour
             GameManager.instance.audioEnabled = 1;
             GameManager.instance.SaveGame();
         }
-        AudioListener.volume = (float)GameManager.instance.audioEnabled;
+        AudioListener.volume = GameManager.instance.audioEnabled;
     }
 
     public void StartLevel(int lev)
