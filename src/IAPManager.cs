@@ -55,10 +55,10 @@ public class IAPManager : MonoBehaviour, IStoreListener
 
     public void SetupPriceText()
     {
-        shopPriceText[0].text = m_StoreController.products.WithID("coin1").metadata.localizedPriceString;
-        shopPriceText[1].text = m_StoreController.products.WithID("coin2").metadata.localizedPriceString;
-        shopPriceText[2].text = m_StoreController.products.WithID("coin3").metadata.localizedPriceString;
-        shopPriceText[3].text = m_StoreController.products.WithID("coin4").metadata.localizedPriceString;
+        shopPriceText[0].text = m_StoreController.products.WithID(PRODUCT_COIN_1).metadata.localizedPriceString;
+        shopPriceText[1].text = m_StoreController.products.WithID(PRODUCT_COIN_2).metadata.localizedPriceString;
+        shopPriceText[2].text = m_StoreController.products.WithID(PRODUCT_COIN_3).metadata.localizedPriceString;
+        shopPriceText[3].text = m_StoreController.products.WithID(PRODUCT_COIN_4).metadata.localizedPriceString;
     }
 
     public void InitializePurchasing() 
