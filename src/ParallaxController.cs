@@ -21,8 +21,8 @@ public class ParallaxController : MonoBehaviour {
 			float parallaxX = layers[i].position.x + xOfs;
 			float yOfs = (startPos[i].y - prevCameraPos.y) * (layerScales[i] * 0.5f);
 			float parallaxY = layers[i].position.y + yOfs;
-			Vector3 targetPositionX = new Vector3(parallaxX, parallaxY, layers[i].position.z);
-			layers[i].position = Vector3.Lerp(layers[i].position, targetPositionX, smoothing);
+			Vector3 targetPosition = new Vector3(parallaxX, parallaxY, layers[i].position.z);
+			layers[i].position = Vector3.Lerp(layers[i].position, targetPosition, smoothing);
 		}
 	}
 

@@ -269,15 +269,15 @@ public class TitleManager : MonoBehaviour
             // have a Lock Image.
             if (butId > 1)
             {
-                Transform lockInfo = levelButton.Find("Lock Image");
+                Transform lockImage = levelButton.Find("Lock Image");
 
                 if (GameManager.instance.levelLock[GameManager.instance.currentStage - 1, butId - 1] == 0)
                 {
-                    lockInfo.gameObject.SetActive(false);
+                    lockImage.gameObject.SetActive(false);
                 }
                 else if (GameManager.instance.levelLock[GameManager.instance.currentStage - 1, butId - 1] == 1)
                 {
-                    lockInfo.gameObject.SetActive(true);
+                    lockImage.gameObject.SetActive(true);
                 }
             }
             
