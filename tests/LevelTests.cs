@@ -170,7 +170,7 @@ public class LevelTests : GameTest {
 		Assert.True(Find("Hills").transform.position.x > hills.x);
 	}
 
-	// Rules the level jobs rest on.
+	// Rules the levels rest on.
 
 	[Theory]
 	[InlineData(1, 1, 1, 1)]
